@@ -27,7 +27,7 @@ namespace DevExpress.Xpf.SpellChecker
 		}
 		void SetSpellChecker(ISpellChecker spellChecker) {
 			var property = TypeDescriptor.GetProperties(AssociatedObject)["SpellChecker"];
-			if (property != null && property.GetValue(AssociatedObject) != this)
+			if (property != null && property.GetValue(AssociatedObject) != spellChecker)
 				property.SetValue(AssociatedObject, spellChecker);
 		}
 		public void Check() {

@@ -139,8 +139,8 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 			if(iterator.CurrentIndex == CachedBoxes.Count || errors.Length == 0)
 				return;
 			int count = CachedBoxes.Count;
-			for(int i = iterator.CurrentIndex; i < count; i++) {
-				SpellCheckErrorBase error = errors[errorIndex];
+			for(int i = iterator.CurrentIndex; i < count && errorIndex < errors.Length; i++) {
+				SpellCheckErrorBase error = errors[errorIndex++];
 				int start = error.StartPosition.ToInt();
 				int finish = error.FinishPosition.ToInt();
 				CurrentBoxes.Add(new ErrorInfo(CachedBoxes[i], start, finish));
