@@ -56,7 +56,7 @@ namespace DevExpress.Xpf.Core.Native {
 	public static class LayoutHelper {
 		public static T FindParentObject<T>(DependencyObject element) where T : class {
 			while(element != null && !(element is T))
-				element = element is Visual ? VisualTreeHelper.GetParent(element) ?? LogicalTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+				element = (element is Visual ? VisualTreeHelper.GetParent(element) : null) ?? LogicalTreeHelper.GetParent(element);
 			return element as T;
 		}
 	}

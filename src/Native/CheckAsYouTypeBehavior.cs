@@ -68,9 +68,9 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 			Activate();
 		}
 		void Activate() {
-			Adapter = EditControlAdapterBase.Create(Editor);
 			SpellChecker spellChecker = SpellingSettings.GetSpellChecker(Editor);
-			if(Adapter == null || spellChecker == null)
+			Adapter = spellChecker == null ? null : EditControlAdapterBase.Create(Editor);
+			if(Adapter == null)
 				return;
 			SpellChecker = spellChecker;
 			OperationManager = new OperationManager(SpellChecker, Editor, Adapter);
@@ -122,14 +122,18 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		}
 		#region event handlers
 		void OnTextChanged(object sender, EditorTextChangedEventArgs e) {
-			var changed = new Interval(e.Changes.Min(change => change.Offset), e.Changes.Max(change => change.Offset + change.AddedLength));
+			Interval changed = e.Changes.Count == 0 ? null : new Interval(Adapter.GetPositionFromOffset(e.Changes.Min(change => change.Offset)),
+				Adapter.GetPositionFromOffset(e.Changes.Max(change => change.Offset + change.AddedLength)));
 			eventsManager.CachedChanges.Clear();
 			ScheduleCheck(changed);
 		}
 		void OnScrolling(object sender, ScrollChangedEventArgs e) {
-			OnBeginResize(sender, e);
+			HideUnderlines();
 		}
 		void OnBeginResize(object sender, EventArgs e) {
+			HideUnderlines();
+		}
+		void HideUnderlines() {
 			adorner.Visibility = Visibility.Hidden;
 			calculator.CancelAllBoxesCalculation();
 		}
@@ -184,8 +188,10 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 			menuItems = Editor.GetErrorOperationCommands(Mouse.GetPosition(Editor)).Select(CreateMenuItem).ToList();
 			for(int i = 0; i < menuItems.Count; i++)
 				menu.Items.Insert(i, menuItems[i]);
-			menu.Closed += OnMenuClosed;
-			e.Handled = menu.Items.Count == 0;
+			if(menu.Items.Count == 0)
+				e.Handled = true;
+			else
+				menu.Closed += OnMenuClosed;
 		}
 		MenuItem CreateMenuItem(SpellCheckerCommand command) {
 			var item = new MenuItem { Header = command.Caption };

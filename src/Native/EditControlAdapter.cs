@@ -34,6 +34,9 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		public abstract Position GetPositionFromPoint(Point point);
 		public abstract void ReplaceWord(Position start, Position finish, string word);
 		public abstract Interval GetVisibleInterval();
+		public virtual int GetPositionFromOffset(int offset) {
+			return offset;
+		}
 		public bool IsCharactersInSameLine(int position1, int position2) {
 			return GetLineIndex(position1) == GetLineIndex(position2);
 		}
@@ -107,6 +110,9 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		}
 		int GetPosition(TextPointer pointer) {
 			return new TextRange(Document.ContentStart, pointer).Text.Length;
+		}
+		public override int GetPositionFromOffset(int offset) {
+			return GetPosition(Document.ContentStart.GetPositionAtOffset(offset) ?? Document.ContentEnd);
 		}
 		public override int GetLinesCount() {
 			int count;
