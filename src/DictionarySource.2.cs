@@ -96,8 +96,8 @@ namespace DevExpress.Xpf.SpellChecker {
                     // Every other URI, including a local path that does not exist, is handed to
                     // WebClient and read whole into memory. Any failure gives false with a null
                     // result.
-                    var client = new WebClient();
-                    result = new MemoryStream(client.DownloadData(uri));
+                    using (var client = new WebClient())
+                        result = new MemoryStream(client.DownloadData(uri));
                 }
                 return true;
             }

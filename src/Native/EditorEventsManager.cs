@@ -109,9 +109,11 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		}
 		void UnsubscrideFromEvents() {
 			if(ScrollingTimer != null) {
+				ScrollingTimer.Stop();
 				ScrollingTimer.Tick -= new EventHandler(OnScrollingTimeElapsed);
 			}
 			if(ResizingTimer != null) {
+				ResizingTimer.Stop();
 				ResizingTimer.Tick -= new EventHandler(OnResizingTimeElapsed);
 			}
 			Editor.SizeChanged -= new SizeChangedEventHandler(OnResizing);

@@ -24,6 +24,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		int CachedLinesCount { get { return cachedLinesCount; } set { cachedLinesCount = value; } }
 		bool IsCalculationStarted { get; set; }
 		bool IsCalculationCanceled { get; set; }
+		int CalculationId { get; set; }
 		public static int CompareCoordinates(double val1, double val2) {
 			const MidpointRounding midpointRounding = MidpointRounding.AwayFromZero;
 			var roundedVal1 = Math.Round(val1, midpointRounding);
@@ -37,6 +38,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		void StartAllBoxesCalculation() {
 			IsCalculationStarted = true;
 			IsCalculationCanceled = false;
+			CalculationId++;
 		}
 		void FinishAllBoxesCalculation() {
 			IsCalculationStarted = false;
@@ -62,14 +64,15 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		}
 		void RecalculateAllBoxes(SpellCheckErrorBase[] errors, Interval visibleTextInterval, Action<List<ErrorInfo>> callback) {
 			StartAllBoxesCalculation();
+			int calculationId = CalculationId;
 			this.Adapter.Dispatcher.BeginInvoke(
-				(Action)(() => RecalculateAllBoxesCore(errors, 0, visibleTextInterval, callback)), CalculationPriority);
+				(Action)(() => RecalculateAllBoxesCore(errors, 0, visibleTextInterval, callback, calculationId)), CalculationPriority);
 		}
-		void RecalculateAllBoxesCore(SpellCheckErrorBase[] errors, int index, Interval visibleTextInterval, Action<List<ErrorInfo>> callback) {
+		void RecalculateAllBoxesCore(SpellCheckErrorBase[] errors, int index, Interval visibleTextInterval, Action<List<ErrorInfo>> callback, int calculationId) {
 			int i = index;
 			var sw = Stopwatch.StartNew();
 			while(sw.ElapsedMilliseconds < BoxesCalculationInterval && i < errors.Length) {
-				if(IsCalculationCanceled)
+				if(IsCalculationCanceled || calculationId != CalculationId)
 					return;
 				int start = errors[i].StartPosition.ToInt();
 				int end = errors[i].FinishPosition.ToInt() - 1;
@@ -88,7 +91,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 			callback(CurrentBoxes);
 			if(i < errors.Length) {
 				this.Adapter.Dispatcher.BeginInvoke(
-					(Action)(() => RecalculateAllBoxesCore(errors, i, visibleTextInterval, callback)), CalculationPriority);
+					(Action)(() => RecalculateAllBoxesCore(errors, i, visibleTextInterval, callback, calculationId)), CalculationPriority);
 			} else {
 				SaveCurrentBoxesToCache(errors.Length);
 				FinishAllBoxesCalculation();
