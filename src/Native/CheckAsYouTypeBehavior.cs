@@ -43,6 +43,8 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		SpellCheckErrorBase[] errors = NoErrors;
 		ContextMenu ownMenu;
 		List<MenuItem> menuItems = new List<MenuItem>();
+		bool isCheckScheduled;
+		bool isWholeTextChanged;
 		public SpellChecker SpellChecker { get; private set; }
 		public EditControlAdapterBase Adapter { get; private set; }
 		public SearchStrategy SearchStrategy { get; private set; }
@@ -80,7 +82,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 			eventsManager = new EditorEventsManager(Editor);
 			SubscribeToEvents();
 			HookMenu();
-			Check(null);
+			Check();
 		}
 		void Deactivate() {
 			UnsubscribeFromEvents();
@@ -122,10 +124,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		}
 		#region event handlers
 		void OnTextChanged(object sender, EditorTextChangedEventArgs e) {
-			Interval changed = e.Changes.Count == 0 ? null : new Interval(Adapter.GetPositionFromOffset(e.Changes.Min(change => change.Offset)),
-				Adapter.GetPositionFromOffset(e.Changes.Max(change => change.Offset + change.AddedLength)));
-			eventsManager.CachedChanges.Clear();
-			ScheduleCheck(changed);
+			ScheduleCheck(false);
 		}
 		void OnScrolling(object sender, ScrollChangedEventArgs e) {
 			HideUnderlines();
@@ -141,7 +140,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 			CalculateBoxes(null);
 		}
 		void OnCheckNeeded(object sender, EventArgs e) {
-			ScheduleCheck(null);
+			ScheduleCheck(true);
 		}
 		void OnUnderlineChanged(object sender, EventArgs e) {
 			adorner.InvalidateVisual();
@@ -150,12 +149,22 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 			HookMenu();
 		}
 		#endregion
-		void ScheduleCheck(Interval changed) {
-			Editor.Dispatcher.BeginInvoke(new Action(() => Check(changed)), DispatcherPriority.Background);
+		void ScheduleCheck(bool wholeText) {
+			isWholeTextChanged |= wholeText;
+			if(isCheckScheduled)
+				return;
+			isCheckScheduled = true;
+			Editor.Dispatcher.BeginInvoke(new Action(Check), DispatcherPriority.Background);
 		}
-		void Check(Interval changed) {
+		void Check() {
+			isCheckScheduled = false;
 			if(!IsActivated)
 				return;
+			List<TextChange> changes = eventsManager.CachedChanges;
+			Interval changed = isWholeTextChanged || changes.Count == 0 ? null : new Interval(Adapter.GetPositionFromOffset(changes.Min(change => change.Offset)),
+				Adapter.GetPositionFromOffset(changes.Max(change => change.Offset + change.AddedLength)));
+			changes.Clear();
+			isWholeTextChanged = false;
 			SearchStrategy = new SearchStrategy(SpellChecker, Editor, Adapter, SpellingSettings.GetCulture(Editor) ?? SpellChecker.Culture);
 			if(SpellChecker.SpellCheckMode == SpellCheckMode.AsYouType)
 				SearchStrategy.Check();

@@ -35,7 +35,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		public abstract void ReplaceWord(Position start, Position finish, string word);
 		public abstract Interval GetVisibleInterval();
 		public virtual int GetPositionFromOffset(int offset) {
-			return offset;
+			return Math.Min(offset, Text.Length);
 		}
 		public bool IsCharactersInSameLine(int position1, int position2) {
 			return GetLineIndex(position1) == GetLineIndex(position2);
