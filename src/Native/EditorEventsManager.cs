@@ -107,7 +107,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		void RemoveHandler(DependencyProperty property, EventHandler handler) {
 			DependencyPropertyDescriptor.FromProperty(property, Editor.GetType()).RemoveValueChanged(Editor, handler);
 		}
-		void UnsubscrideFromEvents() {
+		void UnsubscribeFromEvents() {
 			if(ScrollingTimer != null) {
 				ScrollingTimer.Stop();
 				ScrollingTimer.Tick -= new EventHandler(OnScrollingTimeElapsed);
@@ -187,7 +187,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 		}
 		#endregion
 		public void Dispose() {
-			UnsubscrideFromEvents();
+			UnsubscribeFromEvents();
 			scrollingTimer = null;
 			resizingTimer = null;
 		}

@@ -172,12 +172,12 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 				return new ErrorBox(leadingEdge, trailingEdge);
 			else {
 				int firstLineIndex = Adapter.GetLineIndex(startPosition);
-				int lastLineindex = Adapter.GetLineIndex(finishPosition);
+				int lastLineIndex = Adapter.GetLineIndex(finishPosition);
 				int charIndex;
 				int lineFinishPosition = Adapter.GetLineFinishPosition(firstLineIndex);
 				ErrorBox res = new ErrorBox(leadingEdge, Adapter.GetCharacterTrailingEdge(lineFinishPosition));
 				ErrorBox lastNextBox = res;
-				for(int i = (firstLineIndex + 1); i < lastLineindex; i++) {
+				for(int i = (firstLineIndex + 1); i < lastLineIndex; i++) {
 					charIndex = Adapter.GetLineStartPosition(i);
 					lineFinishPosition = Adapter.GetLineFinishPosition(i);
 					Point currentLeadingEdge = Adapter.GetCharacterLeadingEdge(charIndex);
@@ -185,7 +185,7 @@ namespace DevExpress.Xpf.SpellChecker.Native {
 					lastNextBox.Next = new ErrorBox(currentLeadingEdge, currentTrailingEdge);
 					lastNextBox = lastNextBox.Next;
 				}
-				charIndex = Adapter.GetLineStartPosition(lastLineindex);
+				charIndex = Adapter.GetLineStartPosition(lastLineIndex);
 				lastNextBox.Next = new ErrorBox(Adapter.GetCharacterLeadingEdge(charIndex), trailingEdge);
 				return res;
 			}
